@@ -1,0 +1,43 @@
+using UnityEngine;
+using Spine.Unity;
+
+/// <summary>
+/// Plays "tap" on any mouse or touch press anywhere, not only on the hero.
+/// </summary>
+public class HeroAnimationControl : MonoBehaviour {
+    SkeletonAnimation skeletonAnimation;
+
+    void Awake()
+    {
+
+    }
+
+    void Start () {
+        skeletonAnimation = GetComponent<SkeletonAnimation>();
+    }
+
+    void OnMouseDown()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update () {
+        if (Input.GetMouseButtonDown(0))
+        {
+            SetAnimationName("tap", false);
+        }
+    }
+
+    /// <summary>
+    /// The current animation is not restarted, so a tap during "tap" is ignored.
+    /// </summary>
+    void SetAnimationName(string name,bool loop)
+    {
+        if (name == skeletonAnimation.AnimationName)
+        {
+            return;
+        }
+        skeletonAnimation.state.SetAnimation(0, name, loop);
+    }
+}

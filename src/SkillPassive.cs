@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SkillPassive : MonoBehaviour {
+	public static double SkillPassiveOfHero;
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+}
