@@ -392,6 +392,13 @@ namespace Play
             box.txtDeep1 = Digits(canvas, "txtDeep1");
             box.pRateGame = rate.gameObject;
             box.BtReturnGame = btReturn;
+            foreach (int side in new[] { -1, 1 })
+            {
+                // The walls beside the grid (untagged), where drops pushed past the outer column come down onto it.
+                var wall = Make<PolygonCollider2D>(side < 0 ? "WallLeft" : "WallRight");
+                wall.transform.position = new Vector3(side * (Common.distanceX * (box.ColNum / 2 + 0.5f) + 0.5f), 0, 0);
+                wall.size = new Vector2(1, 40);
+            }
 
             var game = Make<GameManager>("GameManager");
             game.hero = hero;

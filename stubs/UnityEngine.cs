@@ -856,8 +856,10 @@ namespace UnityEngine
         {
             var c = transform.position;
             var s = transform.localScale;
-            return Math.Abs(p.x - c.x) <= size.x * Math.Abs(s.x) / 2 && Math.Abs(p.y - c.y) <= size.y * Math.Abs(s.y) / 2;
+            return HoldsX(p.x) && Math.Abs(p.y - c.y) <= size.y * Math.Abs(s.y) / 2;
         }
+        internal bool HoldsX(float x) { return Math.Abs(x - transform.position.x) <= HalfWidth; }
+        internal float HalfWidth { get { return size.x * Math.Abs(transform.localScale.x) / 2; } }
         internal float Top { get { return transform.position.y + size.y * Math.Abs(transform.localScale.y) / 2; } }
         internal Rigidbody2D Body
         {
@@ -876,7 +878,7 @@ namespace UnityEngine
         public Collider2D collider;
     }
 
-    /// <summary>Bodies fall under gravity; a body that moves into a static enabled collider stops on it and gets OnCollisionEnter2D.</summary>
+    /// <summary>Bodies fall under gravity; a body that moves into a static enabled collider stops on it (from the side: its horizontal speed ends) and gets OnCollisionEnter2D.</summary>
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
@@ -907,6 +909,8 @@ namespace UnityEngine
                 b.velocity += gravity * (b.gravityScale * dt);
                 var from = b.transform.position;
                 var to = from + (Vector3)(b.velocity * dt);
+                var side = statics.FirstOrDefault(c => c.Holds(to) && from.y < c.Top - 1e-4f && !c.HoldsX(from.x));
+                if (side != null) { to.x = side.transform.position.x + Math.Sign(from.x - side.transform.position.x) * (side.HalfWidth + 1e-4f); b.velocity = new Vector2(0, b.velocity.y); }
                 var hits = statics.Where(c => c.Holds(to)).ToList();
                 b.touching.RemoveWhere(c => !hits.Contains(c));
                 var ground = hits.Where(c => from.y >= c.Top - 1e-4f && b.velocity.y <= 0).OrderByDescending(c => c.Top).FirstOrDefault();

@@ -33,7 +33,8 @@ public class StartTests
     {
         using (var play = new PlayRunner())
         {
-            play.Run("wait 4\ntap 1\nshow\ntap 60\nwait 8\nget CreateBox.StageNumber\nget ScoreManager.Coin\nget ScrollBackground.position\nshow");
+            play.Run("wait 4\ntap 1\nshow\ntap 60\nwait 8\nget CreateBox.StageNumber\nget ScoreManager.Coin\nget ScrollBackground.position\nshow\n" +
+                "get Coin(Clone).activeSelf\nget Coin1(Clone).activeSelf");
             // The first tap's damage comes off the first block's 10 HP.
             var first = play.Stdout.Substring(0, play.Stdout.IndexOf("CreateBox.StageNumber"));
             var damage = Regex.Match(first, @"Canvas/DamageText\(Clone\): (\d+)");
@@ -45,6 +46,9 @@ public class StartTests
             Assert.True(coin > 0, play.Stdout);
             Assert.Equal(coin.ToString(CultureInfo.InvariantCulture), play.Shown("ScoreManager/txtCoin"));
             Assert.True(Y(play.Got("ScrollBackground.position")) > 1, play.Stdout);
+            // Every drop has landed on a block and been collected, the outer columns' too (the walls beside the grid stop them).
+            Assert.Equal("False", play.Got("Coin(Clone).activeSelf"));
+            Assert.Equal("False", play.Got("Coin1(Clone).activeSelf"));
         }
         // Stage 9 is a boss: a save at stage 8 with a strong hero digs through it.
         using (var play = new PlayRunner())
