@@ -154,6 +154,7 @@ public class GetTimeNTP : MonoBehaviour
     public void TurnOnNotification(bool b)
     {
         OnNotification = b;
+        PlayerPrefs.SetInt(Common.KeyNotification, b ? 1 : 0);
         if (PlayerPrefs.HasKey(Common.KeyTutorial6))
         {
             if (OnNotification)

@@ -22,11 +22,12 @@ public class ShareControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Any result counts as done: loading is hidden and OnShare raised whatever obj holds.
+    /// Any result counts as done: loading is hidden, the share ends and OnShare is raised whatever obj holds.
     /// </summary>
     void HandleOnTwitterPostResult(ISN_Result obj)
     {
         GameState.staticScripts.HideLoading();
+        _clickShare = false;
         if (OnShare != null)
             OnShare(typeShare);
     }
@@ -34,13 +35,14 @@ public class ShareControl : MonoBehaviour
     void HandleOnFacebookPostResult(ISN_Result obj)
     {
         GameState.staticScripts.HideLoading();
+        _clickShare = false;
         if (OnShare != null)
             OnShare(typeShare);
     }
 
     public void StartShare(Texture2D tex, int _type,bool _isfb)
     {
-        // Marks that the next resume from background ends this share.
+        // Marks that a post result or the next resume from background ends this share.
         _clickShare = true;
         typeShare = _type;
         GameState.staticScripts.ShowLoading();

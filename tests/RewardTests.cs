@@ -81,9 +81,10 @@ public class RewardTests
             using (var player = Player(("deep", 5), ("VideoAds", network), ("TimeShowAds", Ago(21))))
             {
                 if (platform != null) player.Env["UNITY_PLATFORM"] = platform;
-                player.Run("wait 1\npress PostScripts.StartPost\nget txtValue.text\nget BtWathVideo.activeSelf\n" +
+                player.Run("wait 1\npress PostScripts.StartPost\nget txtNotify.text\nget txtValue.text\nget BtWathVideo.activeSelf\n" +
                     "press PostScripts.StartWatchVideo\nget BtGet.activeSelf\nget BtWathVideo.activeSelf\npress PostScripts.GetValue\nwait 8\nget ScoreManager.Coin\nget ScoreManager.Ruby");
                 Assert.Equal(paid, player.Got("txtValue.text"));
+                Assert.Equal("Watch a video to get a bonus!", player.Got("txtNotify.text")); // the gold offer and the ruby offer share it
                 Assert.Equal(new[] { "True", "False" }, player.GotAll("BtWathVideo.activeSelf"));
                 Assert.Equal("True", player.Got("BtGet.activeSelf"));
                 Assert.Equal(paid, Math.Round(Number(player.Got(network == 0 ? "ScoreManager.Coin" : "ScoreManager.Ruby")), 6).ToString(CultureInfo.InvariantCulture));
@@ -223,14 +224,19 @@ public class RewardTests
         {
             player.Run("wait 0.5\npress ReturnGameScripts.ReturnGame\npress ReturnGameScripts.ConfirmReturn\nget BtTw.activeSelf\n" +
                 "wait 0.1\nget BtTw.activeSelf\npress ReturnGameScripts.ShareTwitter\nwait 0.1\nget Loading.activeSelf\n" +
-                "get bShareReturn.activeSelf\nget returnEffect.activeSelf\nwait 1.5\nget CreateBox.StageNumber");
+                "get bShareReturn.activeSelf\nget returnEffect.activeSelf\nwait 1.5\nget CreateBox.StageNumber\n" +
+                "tap 60\nwait 1\nget CreateBox.StageNumber\npause\nresume\nwait 2\nget CreateBox.StageNumber");
             // The share buttons wait until the card has been captured.
             Assert.Contains("BtTw.activeSelf = False\nBtTw.activeSelf = True", player.Stdout);
             Assert.Contains("Twitter post: I dug down to stage 150! Android: YOUR_ANDROID_STORE_URL \n", player.Stdout);
             Assert.Equal("False", player.Got("Loading.activeSelf"));
             Assert.Equal("False", player.Got("bShareReturn.activeSelf"));
             Assert.Equal("True", player.Got("returnEffect.activeSelf"));
-            Assert.Equal("0", player.Got("CreateBox.StageNumber"));
+            // The post result ended the share: a later pause and resume restarts nothing.
+            var stages = player.GotAll("CreateBox.StageNumber");
+            Assert.Equal("0", stages[0]);
+            Assert.NotEqual("0", stages[1]);
+            Assert.Equal(stages[1], stages[2]);
             Assert.Equal(1, player.ReadPrefs()["Return"].GetInt32());
         }
     }

@@ -179,9 +179,13 @@ public class ServiceTests
         using (var player = Player(Saved(("Language", 4))))
         {
             player.Run("wait 2\nget UM_NotificationController.scheduled\nwait 10\nget UM_NotificationController.scheduled\n" +
-                "press GetTimeNTP.TurnOnNotification false\nget UM_NotificationController.scheduled\nwait 11\nget UM_NotificationController.scheduled\n" +
-                "press GetTimeNTP.TurnOnNotification true\nget UM_NotificationController.scheduled");
-            var lists = player.GotAll("UM_NotificationController.scheduled");
+                "press GetTimeNTP.TurnOnNotification false\nget UM_NotificationController.scheduled\nwait 11\nget UM_NotificationController.scheduled");
+            var lists = player.GotAll("UM_NotificationController.scheduled").ToList();
+            // The choice is saved: after a restart the reminders stay off until they are turned on again.
+            player.Run("wait 12\nget UM_NotificationController.scheduled");
+            Assert.DoesNotContain(" s: ", player.Stdout);
+            player.Run("press GetTimeNTP.TurnOnNotification true\nget UM_NotificationController.scheduled");
+            lists.AddRange(player.GotAll("UM_NotificationController.scheduled"));
             Assert.Equal("[]", lists[2]);
             Assert.Equal("[]", lists[3]);
             foreach (var list in new[] { lists[0], lists[1], lists[4] })
