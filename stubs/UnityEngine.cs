@@ -909,9 +909,14 @@ namespace UnityEngine
                 b.velocity += gravity * (b.gravityScale * dt);
                 var from = b.transform.position;
                 var to = from + (Vector3)(b.velocity * dt);
-                var side = statics.FirstOrDefault(c => c.Holds(to) && from.y < c.Top - 1e-4f && !c.HoldsX(from.x));
-                if (side != null) { to.x = side.transform.position.x + Math.Sign(from.x - side.transform.position.x) * (side.HalfWidth + 1e-4f); b.velocity = new Vector2(0, b.velocity.y); }
                 var hits = statics.Where(c => c.Holds(to)).ToList();
+                var side = hits.FirstOrDefault(c => from.y < c.Top - 1e-4f && !c.HoldsX(from.x));
+                if (side != null)
+                {
+                    to.x = side.transform.position.x + Math.Sign(from.x - side.transform.position.x) * (side.HalfWidth + 1e-4f);
+                    b.velocity = new Vector2(0, b.velocity.y);
+                    hits = statics.Where(c => c.Holds(to)).ToList();
+                }
                 b.touching.RemoveWhere(c => !hits.Contains(c));
                 var ground = hits.Where(c => from.y >= c.Top - 1e-4f && b.velocity.y <= 0).OrderByDescending(c => c.Top).FirstOrDefault();
                 if (ground != null) { to.y = ground.Top; b.velocity = new Vector2(b.velocity.x * 0.5f, 0); }
