@@ -4,7 +4,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 
 namespace Play
@@ -13,8 +12,6 @@ namespace Play
     {
         public static int Main(string[] args)
         {
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             if (Environment.GetEnvironmentVariable("UNITY_PLATFORM") is string platform)
                 Application.platform = Enum.Parse<RuntimePlatform>(platform);
             Engine.RegisterScene("loading", Scenes.Loading);

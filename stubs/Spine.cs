@@ -11,6 +11,8 @@ namespace Spine
 	public class Animation
 	{
 		public string Name { get; private set; }
+		/// <summary>Without skeleton data an animation has no length: it is complete once its track has been updated.</summary>
+		public float Duration { get; private set; }
 
 		public Animation(string name) { Name = name; }
 
@@ -20,6 +22,8 @@ namespace Spine
 	public class TrackEntry
 	{
 		public Animation Animation;
+		public float TrackTime;
+		public bool IsComplete { get { return TrackTime > Animation.Duration; } }
 	}
 
 	public class AnimationState
@@ -38,6 +42,12 @@ namespace Spine
 			TrackEntry entry;
 			tracks.TryGetValue(trackIndex, out entry);
 			return entry;
+		}
+
+		/// <summary>Advances every track's time.</summary>
+		public void Update(float delta)
+		{
+			foreach (var entry in tracks.Values) entry.TrackTime += delta;
 		}
 	}
 
@@ -80,6 +90,8 @@ public class SkeletonAnimation : SkeletonRenderer
 	string animationName;
 
 	public SkeletonAnimation() { state = new Spine.AnimationState(); }
+
+	void Update() { state.Update(Time.deltaTime); }
 
 	/// <summary>The animation on track 0; setting a new name starts it there with the current loop.</summary>
 	public string AnimationName

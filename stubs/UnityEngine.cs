@@ -88,9 +88,21 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
     }
 
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
+
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        GameObject gameObjectValue;
+        /// <summary>As in Unity, a destroyed component's object can no longer be reached.</summary>
+        public GameObject gameObject
+        {
+            get
+            {
+                if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                return gameObjectValue;
+            }
+            internal set { gameObjectValue = value; }
+        }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
@@ -144,6 +156,7 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.routine == routine)) c.done = true; }
+        public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; }
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time }); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
         public static void print(object message) { Debug.Log(message); }
@@ -266,11 +279,13 @@ namespace UnityEngine
             if (IsLive(m.gameObject) && m.isActiveAndEnabled) { Awake(m); Send(m, "OnEnable"); }
         }
 
+        /// <summary>Awake, then OnApplicationPause(false), which every behaviour gets while it initializes.</summary>
         internal static void Awake(MonoBehaviour m)
         {
             if (m.awoken) return;
             m.awoken = true;
             Send(m, "Awake");
+            Send(m, "OnApplicationPause", false);
         }
 
         internal static void ActivationChanged(GameObject root, HashSet<Behaviour> before)
