@@ -36,8 +36,14 @@ public class AdColonyVideoScripts : MonoBehaviour {
 		AdColony.OnV4VCResult += UpdateCurrencyText;
 	}
 
+	void OnDestroy()
+	{
+		AdColony.OnAdAvailabilityChange -= OnAdAvailabilityChange;
+		AdColony.OnV4VCResult -= UpdateCurrencyText;
+	}
+
 	/// <summary>
-	/// The awarded amount is added to a running total kept only in memory, so the total starts from
+	/// A successful view's awarded amount is added to a running total kept only in memory, so the total starts from
 	/// zero again on every launch.
 	/// </summary>
 	public  void UpdateCurrencyText(bool success, string currencyName, int currencyAwarded)
@@ -47,7 +53,8 @@ public class AdColonyVideoScripts : MonoBehaviour {
 		showDebug ("--------------------------------");
 		// Update our currency variable to be able to update our access lamp to unlock virtual
 		// currency rewarded for watching an ad.
-		currencyAmount = currencyAmount + currencyAwarded;
+		if (success)
+			currencyAmount = currencyAmount + currencyAwarded;
 		// Update our label with our virtual currency name and amount.
 		if (txt1 != null)
 			txt1.text = currencyName + ": " + currencyAmount.ToString();

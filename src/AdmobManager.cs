@@ -16,6 +16,12 @@ public class AdmobManager : MonoBehaviour
 		RequestInterstitial();
 	}
 
+	void OnDestroy()
+	{
+		UM_AdManager.OnInterstitialClosed -= HandleOnInterstitialClosed;
+		UM_AdManager.OnInterstitialLoaded -= HandleOnInterstitialLoaded;
+	}
+
 	private void HandleOnInterstitialLoaded(){
 		_isLoaded = true;
 	}

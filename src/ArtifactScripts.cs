@@ -64,6 +64,12 @@ public class ArtifactScripts : MonoBehaviour
 
 	}
 
+    void OnDestroy()
+    {
+        ChangeLang.OnChangeLanguage -= HandleOnChangeLanguage;
+        ScoreManager.OnChangeIron -= HandleOnChangeIron;
+    }
+
     void HandleOnChangeIron(double iron) {
         ShowInfoButton(iron);
     }

@@ -16,6 +16,11 @@ public class ChangeLogo : MonoBehaviour {
         ChangeLang.OnChangeLanguage += HandleOnChangeLanguage;
     }
 
+    void OnDestroy()
+    {
+        ChangeLang.OnChangeLanguage -= HandleOnChangeLanguage;
+    }
+
     void HandleOnChangeLanguage(int id)
     {
         OnChangeLanguage();

@@ -15,10 +15,15 @@ public class ChangeText : MonoBehaviour {
 	void Start () {
         txt1 = gameObject.GetComponent<Text>();
         OnChangeLanguage();
-        // Subscribes after the first fill; the handler is never removed.
+        // Subscribes after the first fill; OnDestroy removes the handler.
         ChangeLang.OnChangeLanguage+= HandleOnChangeLanguage;
 
 	}
+
+    void OnDestroy()
+    {
+        ChangeLang.OnChangeLanguage -= HandleOnChangeLanguage;
+    }
 
     void HandleOnChangeLanguage(int id)
     {

@@ -59,7 +59,8 @@ public class CoinScripts : MonoBehaviour
     {
         if (coll.gameObject.CompareTag("Block"))
         {
-            // Each block hit starts another 5-second auto-collect, so several may run at once.
+            // Each block hit restarts the 5-second auto-collect.
+            StopAllCoroutines();
             StartCoroutine(WaitMove());
             if (!_col1)
             {

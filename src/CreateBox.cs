@@ -182,17 +182,17 @@ public class CreateBox : MonoBehaviour
             TextAsset txt = (TextAsset)Resources.Load("masterstage");
             JSONObject j = new JSONObject(txt.text, -2, false, false);
             var j1 = j.list[0];
-            hpBase = float.Parse(j1.list[0].ToString());
-            hpRate = float.Parse(j1.list[1].ToString());
-            hpRate2 = float.Parse(j1.list[2].ToString());
+            hpBase = float.Parse(j1.list[0].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            hpRate = float.Parse(j1.list[1].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            hpRate2 = float.Parse(j1.list[2].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
-            coinBase = float.Parse(j1.list[3].ToString());
-            coinRate = float.Parse(j1.list[4].ToString());
-            coinRate2 = float.Parse(j1.list[5].ToString());
+            coinBase = float.Parse(j1.list[3].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            coinRate = float.Parse(j1.list[4].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            coinRate2 = float.Parse(j1.list[5].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
-            normalRate = float.Parse(j1.list[6].ToString());
-            treasureRate = float.Parse(j1.list[7].ToString());
-            oreRate = float.Parse(j1.list[8].ToString());
+            normalRate = float.Parse(j1.list[6].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            treasureRate = float.Parse(j1.list[7].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            oreRate = float.Parse(j1.list[8].ToString(), System.Globalization.CultureInfo.InvariantCulture);
             if (PlayerPrefs.HasKey("deep"))
             {
                 deep = PlayerPrefs.GetInt("deep");

@@ -186,7 +186,7 @@ public class GetTimeNTP : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs off the main thread: it tries each server in order and gives up after all 7 fail. Unity
+    /// Runs off the main thread: it tries each server in order (3 s for each reply) and gives up after all 7 fail. Unity
     /// APIs must not be called here. threadRunning is the only signal back.
     /// </summary>
     void Request()
@@ -200,8 +200,9 @@ public class GetTimeNTP : MonoBehaviour
 
                 IPHostEntry hostEntry = Dns.Resolve(server);
                 IPEndPoint endPoint = new IPEndPoint(hostEntry.AddressList[0], (int)123);
-                UdpClient sock = new UdpClient();
+                using UdpClient sock = new UdpClient();
                 sock.Connect(endPoint);
+                sock.Client.ReceiveTimeout = 3000;
                 Initialize();
                 sock.Send(rcvData, rcvData.Length);
                 rcvData = sock.Receive(ref endPoint);

@@ -30,11 +30,11 @@ public class HeroAnimationControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// The current animation is not restarted, so a tap during "tap" is ignored.
+    /// The current animation is not restarted until it has played to its end, so a tap during "tap" is ignored.
     /// </summary>
     void SetAnimationName(string name,bool loop)
     {
-        if (name == skeletonAnimation.AnimationName)
+        if (name == skeletonAnimation.AnimationName && !skeletonAnimation.state.GetCurrent(0).IsComplete)
         {
             return;
         }

@@ -137,8 +137,8 @@ public class HeroScripts : MonoBehaviour
             _isLoaded = true;
             NameMember = ChangeLang.GetText(Common.Member_Id, MemberId);
             // j.list[1] is the DPS base and j.list[2] the cost base, both held as strings.
-            DpsBase = System.Convert.ToDouble(j.list[1].str.ToString());
-            CostBase = System.Convert.ToDouble(j.list[2].str.ToString());
+            DpsBase = System.Convert.ToDouble(j.list[1].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            CostBase = System.Convert.ToDouble(j.list[2].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             if (PlayerPrefs.HasKey("LvMember" + MemberId))
             {

@@ -61,7 +61,7 @@ public class ItemAchivement : MonoBehaviour
     public void  InitStart(JSONObject jsNext, int vstage, double value1)
     {
         currentValue = value1;
-        requie = System.Convert.ToDouble(jsNext.list[3].str);
+        requie = System.Convert.ToDouble(jsNext.list[3].str, System.Globalization.CultureInfo.InvariantCulture);
         txtValue.text = currentValue.ConvertDisplay() + "/" + requie.ConvertDisplay();
         txtComplete.SetActive(false);
         // vstage has to be in 0..4, because rubyget has only five entries.
@@ -91,7 +91,7 @@ public class ItemAchivement : MonoBehaviour
     {
         txtValue.gameObject.SetActive(false);
         txtValueGet.text = rubyget[(4)].ToString();
-        requie = System.Convert.ToDouble(js.list[3].str);
+        requie = System.Convert.ToDouble(js.list[3].str, System.Globalization.CultureInfo.InvariantCulture);
         txtComplete.SetActive(true);
         stage.GetComponent<StarScripts>().SetValueStar(5);
         BtGet.GetComponent<ChangeImgButton>().ChangeGray();

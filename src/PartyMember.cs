@@ -152,8 +152,8 @@ public class PartyMember : MonoBehaviour
             _isLoaded = true;
             LoadDefaultLanguage();
             
-            DpsBase = System.Convert.ToDouble(j.list[1].str.ToString());
-            CostBase = System.Convert.ToDouble(j.list[2].str.ToString());
+            DpsBase = System.Convert.ToDouble(j.list[1].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            CostBase = System.Convert.ToDouble(j.list[2].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
            
             GetSkill();
             
@@ -348,7 +348,7 @@ public class PartyMember : MonoBehaviour
 
         if (isLock)
         {
-            ShowInforLvUp(dpsUp1, Cost11,1);
+            ShowInforLvUp(dpsUp11, Cost11,1);
         }
     }
 

@@ -58,6 +58,7 @@ public class PostScripts : MonoBehaviour
 		// The bonus button appears after a delay between value1 and value2 seconds, 4 to 8
 		// minutes.
 		int v = Common.RandomInt (value1, value2);
+		StopCoroutinePost ();
 		ienumeratePost = StartNewPost (v);
 		StartCoroutine (ienumeratePost);
 	}

@@ -31,7 +31,7 @@ public class RankingScripts : MonoBehaviour {
 	public Text txtName1;
 
 	private int rubyGet = 0;
-	private int[] valueGet = new int[]{ 100, 200, 300, 400, 500, 600, 700, 900, 900, 1000, 1100, 1200, 1300, 1400, 1500, 1600, 1700, 1800, 1900, 2000, 2100, 2200, 2300, 2400, 2500, 2600, 2700, 2800, 2900, 3000 };
+	private int[] valueGet = new int[]{ 100, 200, 300, 400, 500, 600, 700, 800, 900, 1000, 1100, 1200, 1300, 1400, 1500, 1600, 1700, 1800, 1900, 2000, 2100, 2200, 2300, 2400, 2500, 2600, 2700, 2800, 2900, 3000 };
 	private float[] rankingRate = new float[]{ 1, 0.8f, 0.6f, 0.5f, 0.4f, 0.3f, 0.2f, 0.1f, 0.1f, 0.1f};
 
 	public System.Collections.Generic.List<ItemRanking> lstItem = new System.Collections.Generic.List<ItemRanking>();
@@ -343,7 +343,7 @@ public class RankingScripts : MonoBehaviour {
 			}
 		}
 		 		
-		float _ruby = valueGet[rank-1] * rankingRate [get_rank - 1];
+		float _ruby = get_rank > 0 && get_rank <= rankingRate.Length ? valueGet[rank-1] * rankingRate [get_rank - 1] : 0;
 		rubyGet = (int)_ruby;
 		string down = gr_id + ";" + rank + ";" + get_rank + ";" +rubyGet+";";
 		if (jsdata.list.Count >= 10 && get_rank <= 2 && rank < 30) {
@@ -430,6 +430,8 @@ public class RankingScripts : MonoBehaviour {
 		} 
 		if (_haveevent) {
 			GetListRank (group_id);
+		} else {
+			lbUpdating.SetActive (false);
 		}
 	}
 

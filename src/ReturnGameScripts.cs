@@ -56,6 +56,11 @@ public class ReturnGameScripts:MonoBehaviour {
         }
         ShareControl.OnShare += HandleOnShare;
     }
+
+    void OnDestroy()
+    {
+        ShareControl.OnShare -= HandleOnShare;
+    }
     public void ReturnGame()
     {
         int stageid = CreateBox.staticScripts.StageNumber;
@@ -218,6 +223,7 @@ public class ReturnGameScripts:MonoBehaviour {
 		// lower-left of pos2, or the width or height comes out zero or less.
 		int width = (int)(pos22.x-pos1.x);
 		int height = (int)(pos22.y -pos1.y);
+		if (tex != null) Destroy(tex);
 		tex = new Texture2D(width, height, TextureFormat.RGB24,false);
 		tex.ReadPixels(new Rect(pos1.x,pos1.y,width,height), 0,0);
 		tex.Apply();

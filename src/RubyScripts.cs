@@ -75,6 +75,7 @@ public class RubyScripts : MonoBehaviour
     {
         if (coll.gameObject.tag == "Block")
         {
+            StopAllCoroutines();
             StartCoroutine(WaitMove());
             if (!_col1)
             {

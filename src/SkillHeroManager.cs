@@ -169,7 +169,7 @@ public class SkillHeroManager : MonoBehaviour {
 			break;
 		}
 
-		if (skill != null) {
+		if (_isPost && skill != null) {
 						skill.OffSkill1 ();
 						OffSkill (skill.SkillId, skill.MinValue);
 			

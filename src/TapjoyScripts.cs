@@ -27,6 +27,19 @@ public class TapjoyScripts : MonoBehaviour
 		TJPlacement.OnRewardRequest += HandleOnRewardRequest;
 	}
 
+	void OnDestroy ()
+	{
+		Tapjoy.OnConnectSuccess -= HandleConnectSuccess;
+		Tapjoy.OnConnectFailure -= HandleConnectFailure;
+		TJPlacement.OnRequestSuccess -= HandlePlacementRequestSuccess;
+		TJPlacement.OnRequestFailure -= HandlePlacementRequestFailure;
+		TJPlacement.OnContentReady -= HandlePlacementContentReady;
+		TJPlacement.OnContentShow -= HandlePlacementContentShow;
+		TJPlacement.OnContentDismiss -= HandlePlacementContentDismiss;
+		TJPlacement.OnPurchaseRequest -= HandleOnPurchaseRequest;
+		TJPlacement.OnRewardRequest -= HandleOnRewardRequest;
+	}
+
 	public void TapjoyConnect(){
 		isConnected = false;
 

@@ -340,7 +340,9 @@ get CreateBox.StageNumber
 get ScoreManager.Iron
 get ScoreManager.Ruby
 get ArtifactManager.LstArt
-get Hero.GetLevel");
+get Hero.GetLevel
+press ChangeLang.ChangeLanguage 3");
+        // The relic cards that the reset removed take no part in a language change after it (no error).
         Assert.Contains("ScoreManager.Coin = 1E+184\nScoreManager.Iron = 107\nScoreManager.Ruby = 10039\n", p.Stdout);
         Assert.Contains("CreateBox.StageNumber = 0\nScoreManager.Iron = 0\nScoreManager.Ruby = 0\nArtifactManager.LstArt = []\nHero.GetLevel = 1\n", p.Stdout);
         var prefs = p.ReadPrefs();
@@ -414,5 +416,19 @@ show");
             Engine.Send(row, "Update");
             Assert.Equal(y == 0, row.test.activeSelf);
         }
+
+        // A tap during the hero's tap animation is ignored; once that has played to its end, a tap plays it again.
+        var hero = new GameObject("HeroAnimation").AddComponent<SkeletonAnimation>();
+        var control = hero.gameObject.AddComponent<HeroAnimationControl>();
+        Engine.Send(control, "Start");
+        Input.InjectTap(Vector2.zero);
+        Engine.Send(control, "Update");
+        var first = hero.state.GetCurrent(0);
+        Engine.Send(control, "Update");
+        Assert.Same(first, hero.state.GetCurrent(0));
+        hero.state.Update(0.1f);
+        Engine.Send(control, "Update");
+        Assert.NotSame(first, hero.state.GetCurrent(0));
+        Assert.Equal("tap", hero.AnimationName);
     }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Threading;
 using Xunit;
 
 /// <summary>
@@ -27,7 +29,10 @@ public sealed class PlayRunner : IDisposable
         return JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(PrefsPath));
     }
 
-    /// <summary>Runs the commands; fails the test when the run printed an error or did not end.</summary>
+    /// <summary>
+    /// Runs the commands; fails the test when the run printed an error or did not end. A line `sleep <seconds>`
+    /// is not sent: the runner waits that long in real time before it sends the rest.
+    /// </summary>
     public string Run(string commands, string scene = "gamePlay", bool allowErrors = false)
     {
         var dll = Path.Combine(AppContext.BaseDirectory, "Play.dll");
@@ -42,7 +47,9 @@ public sealed class PlayRunner : IDisposable
         {
             var err = p.StandardError.ReadToEndAsync();
             var output = p.StandardOutput.ReadToEndAsync();
-            p.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");
+            foreach (var line in (commands.Replace("\r", "") + "\nquit").Split('\n'))
+                if (line.StartsWith("sleep ")) Thread.Sleep(TimeSpan.FromSeconds(double.Parse(line.Substring(6), CultureInfo.InvariantCulture)));
+                else p.StandardInput.WriteLine(line);
             p.StandardInput.Close();
             Assert.True(p.WaitForExit(300000), "the player did not end");
             Stdout = output.Result;

@@ -70,6 +70,13 @@ public class RewardTests
             Assert.Equal(Enumerable.Repeat("False", 20), player.GotAll("BtWathVideo.activeSelf"));
             Assert.Equal("False", player.Got("BoardNotify.activeSelf"));
         }
+        // Skill 1 (auto dig) given as the bonus again after its first bonus ended (the call GetValue makes) digs again.
+        using (var player = Player(("deep", 5), ("LvMember1", "60")))
+        {
+            player.Run("wait 1\npress Skill1.ActiveSkill 30\nwait 31\nget CreateBox.StageNumber\npress Skill1.ActiveSkill 30\nwait 10\nget CreateBox.StageNumber");
+            var stages = player.GotAll("CreateBox.StageNumber").Select(int.Parse).ToArray();
+            Assert.True(stages[0] > 5 && stages[1] > stages[0], player.Stdout);
+        }
     }
 
     [Fact]

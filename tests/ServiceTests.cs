@@ -150,6 +150,22 @@ public class ServiceTests
     }
 
     [Fact]
+    public void ASyncWithAServerThatNeverAnswersEndsAndAResumeAsksAgain()
+    {
+        // A server on 127.0.0.3 that takes the requests and never answers.
+        using (var silent = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.3"), 123)))
+        using (var player = Player(Saved(("Hire", "2"), ("LvMember2", "1"))))
+        {
+            player.Env["NTP_SERVER"] = "127.0.0.3";
+            player.Run("wait 1\nsleep 4\nwait 1\npause\nresume\nwait 1\nget GetTimeNTP.IsGetTime");
+            int requests = 0;
+            for (var from = new IPEndPoint(IPAddress.Any, 0); silent.Available > 0; requests++) silent.Receive(ref from);
+            Assert.Equal(2, requests);
+            Assert.Equal("False", player.Got("GetTimeNTP.IsGetTime"));
+        }
+    }
+
+    [Fact]
     public void HeroSkillCooldownsRunOnWhileAway()
     {
         // Two minutes away: skill 1 had 600 s of cooldown left, skill 2 had 60 s.
@@ -244,6 +260,8 @@ public class ServiceTests
             Assert.Equal(10, joined.GetProperty("members").GetInt32());
             server.Post("/devices/point.json", "uuid=rival1&point=3&group_id=1");
             server.Post("/devices/point.json", "uuid=player&point=5&group_id=1");
+            // Group 2 holds another device only.
+            Assert.Equal(2, server.Post("/devices.json", "uuid=stranger&level=1").GetProperty("result").GetProperty("group_id").GetInt32());
             Thread.Sleep(joined.GetProperty("time_left").GetInt32() * 1000 + 500);
             using (var player = Player(Saved(("GroupId", 1), ("Rank", 1)), server.Api))
             {
@@ -260,9 +278,16 @@ public class ServiceTests
                 Assert.Matches(@"^00:00:0[1-3]$", player.Shown("pRanking/lbTimeLeft"));
                 Assert.Contains("POST /devices.json uuid=player level=2", server.Log());
                 var prefs = player.ReadPrefs();
-                Assert.Equal(2, prefs["GroupId"].GetInt32());
+                Assert.Equal(3, prefs["GroupId"].GetInt32());
                 Assert.Equal(2, prefs["Rank"].GetInt32());
                 Assert.Equal("100", prefs["Ruby"].GetString());
+            }
+            // A saved group whose list lacks this device: ranked nowhere, nothing to get.
+            using (var player = Player(Saved(("GroupId", 2), ("Rank", 1)), server.Api))
+            {
+                player.Run("wait 1\npress RankingScripts.OpenRanking\nshow");
+                Assert.Equal("RANKING 0", player.Shown("pRanking/txtLastRanking"));
+                Assert.Equal("0", player.Shown("pRanking/txtLastRuby"));
             }
         }
     }

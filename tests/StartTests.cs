@@ -59,6 +59,18 @@ public class StartTests
             Assert.Equal("9", play.Got("BlockBoss.GetStageBlock"));
             Assert.True(Number(play.Got("CreateBox.StageNumber")) >= 10, play.Stdout);
         }
+        // A device whose locale writes decimals with a comma reads the stage table alike: stage 3's first block has
+        // floor(10 × 1.16³) = 15 HP.
+        using (var play = new PlayRunner())
+        {
+            play.Env["LC_ALL"] = "de_DE.UTF-8";
+            play.WritePrefs(new Dictionary<string, object> { { "deep", 3 }, { "Tutorial1", 1 } });
+            play.Run("wait 2\ntap 1\nshow");
+            var damage = Regex.Match(play.Stdout, @"Canvas/DamageText\(Clone\): (\d+)\n");
+            var hp = Regex.Match(play.Stdout, @"HpGauge/txtHp: (\d+)\n");
+            Assert.True(damage.Success && hp.Success, play.Stdout);
+            Assert.Equal(15, Number(damage.Groups[1].Value) + Number(hp.Groups[1].Value));
+        }
     }
 
     [Fact]
