@@ -11,8 +11,6 @@ namespace Spine
 	public class Animation
 	{
 		public string Name { get; private set; }
-		/// <summary>Without skeleton data an animation has no length: it is complete once its track has been updated.</summary>
-		public float Duration { get; private set; }
 
 		public Animation(string name) { Name = name; }
 
@@ -23,7 +21,8 @@ namespace Spine
 	{
 		public Animation Animation;
 		public float TrackTime;
-		public bool IsComplete { get { return TrackTime > Animation.Duration; } }
+		/// <summary>Without skeleton data an animation has no length: it is complete once its track has been updated.</summary>
+		public bool IsComplete { get { return TrackTime > 0; } }
 	}
 
 	public class AnimationState
