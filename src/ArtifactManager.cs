@@ -78,7 +78,7 @@ public class ArtifactManager : MonoBehaviour
                 int artifact_id = int.Parse(arrArti[i].Split(',')[0]);
                 int lv = int.Parse(arrArti[i].Split(',')[1]);
                 int amt = int.Parse(arrArti[i].Split(',')[2]);
-                GameObject go = Instantiate(artifact) as GameObject;
+                GameObject go = Instantiate(artifact);
                 ArtifactScripts art = go.GetComponent<ArtifactScripts>();
                 go.transform.parent = parentArtifact.transform;
                 go.transform.localScale = Vector3.one;
@@ -213,7 +213,7 @@ public class ArtifactManager : MonoBehaviour
 	
 	public void GetNewArtifact(JSONObject result)
 	{
-		GameObject go = Instantiate(artifact) as GameObject;
+		GameObject go = Instantiate(artifact);
 		ArtifactScripts art = go.GetComponent<ArtifactScripts>();
 		
 		AchivementManager.staticScripts.UpdateValueAchive(AchiveType.DevArtifact,1,true);
@@ -323,7 +323,7 @@ public class ArtifactManager : MonoBehaviour
 	
 	public void ShowTreasure(JSONObject result)
 	{
-		GameObject go = Instantiate(artifact) as GameObject;
+		GameObject go = Instantiate(artifact);
 		ArtifactScripts art = go.GetComponent<ArtifactScripts>();
 		
 		AchivementManager.staticScripts.UpdateValueAchive(AchiveType.DevArtifact,1,true);

@@ -215,7 +215,7 @@ public class ArtifactScripts : MonoBehaviour
     /// Cost is lv * 1.126^(lv-1), floored. Example: level 3 gives 3 * 1.2679 = 3.80, so 3 iron.
     /// </summary>
     int CalCostLvUp(int lv) {
-        float cost = ((float)lv) * Mathf.Pow(1.126f, (float)(lv - 1));
+        float cost = lv * Mathf.Pow(1.126f, lv - 1);
         cost = Mathf.Floor(cost);
         return (int)cost;
     }

@@ -369,7 +369,7 @@ public class BlockScripts : MonoBehaviour
             {
                 // Past stage 75, iron is ((stage-75)/15)^1.7 / 4, floored, with a minimum of 1.
                 // Example: stage 165 gives 6^1.7 / 4 = 5.3, so 5 iron.
-                float _ext = (Mathf.Pow((_stage - 75) / (float)15, 1.7f)) / 4;
+                float _ext = (Mathf.Pow((_stage - 75) / 15f, 1.7f)) / 4;
                 if (_ext < 1)
                 {
                     _ext = 1;

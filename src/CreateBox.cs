@@ -639,7 +639,7 @@ public class CreateBox : MonoBehaviour
             GameObject goEffect = PoolEffectTap.staticScripts.GetEffectDust();
             // Rounds index down to the start of its row to take that row's sorting layer, assuming
             // rows of 5.
-            int lineH = (int)index / 5;
+            int lineH = index / 5;
             lineH *= 5;
             goEffect.GetComponent<EffectDestroyBlock>().SetOrderLayer(lstBlock[lineH].SortingLayerBlock - 1);
             goEffect.transform.position = lstBlock[index].gameObject.transform.position - new Vector3(0f, 0.3f, 0f);

@@ -199,7 +199,7 @@ public class GetTimeNTP : MonoBehaviour
                 string server = servers[k];
 
                 IPHostEntry hostEntry = Dns.Resolve(server);
-                IPEndPoint endPoint = new IPEndPoint(hostEntry.AddressList[0], (int)123);
+                IPEndPoint endPoint = new IPEndPoint(hostEntry.AddressList[0], 123);
                 using UdpClient sock = new UdpClient();
                 sock.Connect(endPoint);
                 sock.Client.ReceiveTimeout = 3000;

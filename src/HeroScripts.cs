@@ -593,11 +593,11 @@ public class HeroScripts : MonoBehaviour
         double Cost = 0;
         if (level <= 150)
         {
-            Cost = CostBase * System.Math.Pow((double)CostRate, (double)(level - 1)) * ((System.Math.Pow((double)CostRate, (double)level) - 1) / column5) * System.Math.Pow((double)column6, (double)(level - 1));
+            Cost = CostBase * System.Math.Pow(CostRate, level - 1) * ((System.Math.Pow(CostRate, level) - 1) / column5) * System.Math.Pow(column6, level - 1);
         }
         else
         {
-            Cost = CostBase * System.Math.Pow((double)CostRate, 150) * ((System.Math.Pow((double)CostRate, 150) - 1) / column5) * System.Math.Pow((double)column6, 150) * System.Math.Pow((double)column4, (double)(level - 150));
+            Cost = CostBase * System.Math.Pow(CostRate, 150) * ((System.Math.Pow(CostRate, 150) - 1) / column5) * System.Math.Pow(column6, 150) * System.Math.Pow(column4, level - 150);
         }
         Cost = Cost * GameManager.staticScripts.GetEvolveCostRate(level);
         Cost = System.Math.Floor(Cost);
@@ -621,11 +621,11 @@ public class HeroScripts : MonoBehaviour
         double Dps = 0;
         if (level <= 150)
         {
-            Dps = DpsBase * System.Math.Pow((double)DpsRate, (double)(level - 1)) * ((System.Math.Pow((double)DpsRate, (double)level) - 1) / column1) * System.Math.Pow((double)column2, (double)(level - 1));
+            Dps = DpsBase * System.Math.Pow(DpsRate, level - 1) * ((System.Math.Pow(DpsRate, level) - 1) / column1) * System.Math.Pow(column2, level - 1);
         }
         else
         {
-            Dps = DpsBase * System.Math.Pow((double)DpsRate, 150) * ((System.Math.Pow((double)DpsRate, 150) - 1) / column1) * System.Math.Pow((double)column2, 150) * System.Math.Pow((double)column3, (double)(level - 150));
+            Dps = DpsBase * System.Math.Pow(DpsRate, 150) * ((System.Math.Pow(DpsRate, 150) - 1) / column1) * System.Math.Pow(column2, 150) * System.Math.Pow(column3, level - 150);
         }
         Dps = Dps * GameManager.staticScripts.GetEvolveDpsRate(level);
         Dps = System.Math.Floor(Dps);

@@ -39,27 +39,27 @@ public class PoolCoin : MonoBehaviour
 		// Prewarms three of each kind; the pools grow on demand afterwards.
 		for (int i = 0; i < 3; i++) {
 			
-			GameObject g = (GameObject)Instantiate (coin);
+			GameObject g = Instantiate (coin);
 			g.SetActive (false);
 			lst.Add (g);
 
-			GameObject g1 = (GameObject)Instantiate (coin1);
+			GameObject g1 = Instantiate (coin1);
 			g1.SetActive (false);
 			lst1.Add (g1);
 
-			GameObject g3 = (GameObject)Instantiate (Ruby);
+			GameObject g3 = Instantiate (Ruby);
 			g3.SetActive (false);
 			lstRuby.Add (g3);
 
-			GameObject g4 = (GameObject)Instantiate (Ruby1);
+			GameObject g4 = Instantiate (Ruby1);
 			g4.SetActive (false);
 			lstRuby1.Add (g4);
 
-			GameObject g5 = (GameObject)Instantiate (Iron);
+			GameObject g5 = Instantiate (Iron);
 			g5.SetActive (false);
 			lstIron.Add (g5);
 
-			GameObject g6 = (GameObject)Instantiate (Iron1);
+			GameObject g6 = Instantiate (Iron1);
 			g6.SetActive (false);
 			lstIron1.Add (g6);
 		}
@@ -73,7 +73,7 @@ public class PoolCoin : MonoBehaviour
 
 			}
 		}
-		GameObject gb = (GameObject)Instantiate (Iron);
+		GameObject gb = Instantiate (Iron);
 		gb.SetActive (false);
 		lstIron.Add (gb);
 		return gb;
@@ -87,7 +87,7 @@ public class PoolCoin : MonoBehaviour
 
 			}
 		}
-		GameObject gb = (GameObject)Instantiate (Iron1);
+		GameObject gb = Instantiate (Iron1);
 		gb.SetActive (false);
 		lstIron1.Add (gb);
 		return gb;
@@ -101,7 +101,7 @@ public class PoolCoin : MonoBehaviour
 
 			}
 		}
-		GameObject gb = (GameObject)Instantiate (Ruby);
+		GameObject gb = Instantiate (Ruby);
 		gb.SetActive (false);
 		lstRuby.Add (gb);
 		return gb;
@@ -113,7 +113,7 @@ public class PoolCoin : MonoBehaviour
 				return g;
 			}
 		}
-		GameObject gb = (GameObject)Instantiate (Ruby1);
+		GameObject gb = Instantiate (Ruby1);
 		gb.SetActive (false);
 		lstRuby1.Add (gb);
 		return gb;
@@ -136,7 +136,7 @@ public class PoolCoin : MonoBehaviour
 		// value.
 		if (lst.Count < 15) {
 
-			GameObject gb = (GameObject)Instantiate (coin);
+			GameObject gb = Instantiate (coin);
 			gb.SetActive (false);
 			lst.Add (gb);
 			lstCoin.Add (gb);
@@ -175,7 +175,7 @@ public class PoolCoin : MonoBehaviour
 			}
 		}
 
-		GameObject gb = (GameObject)Instantiate (coin1);
+		GameObject gb = Instantiate (coin1);
 		gb.SetActive (false);
 		lst1.Add (gb);
 		return gb;

@@ -33,19 +33,19 @@ public class PoolEffectTap : MonoBehaviour
 	{
 		for (int i = 0; i < 3; i++) {
 
-			GameObject g = (GameObject)Instantiate (effectTap);
+			GameObject g = Instantiate (effectTap);
 			g.SetActive (false);
 
-			GameObject g1 = (GameObject)Instantiate (effectDust);
+			GameObject g1 = Instantiate (effectDust);
 			g1.SetActive (false);
 
-			GameObject g2 = (GameObject)Instantiate (text);
+			GameObject g2 = Instantiate (text);
 			g2.SetActive (false);
 
-			GameObject g3 = (GameObject)Instantiate (effectLvUp);
+			GameObject g3 = Instantiate (effectLvUp);
 			g3.SetActive (false);
 
-			GameObject g4 = (GameObject)Instantiate (effectDestroyBoss);
+			GameObject g4 = Instantiate (effectDestroyBoss);
 			g4.SetActive (false);
 			lstDestroyBoss.Add (g4);
 
@@ -58,7 +58,7 @@ public class PoolEffectTap : MonoBehaviour
 			lstdust.Add (g1);
 			lstEffectLvUp.Add (g3);
 
-			GameObject g5 = (GameObject)Instantiate (effectHeroDig);
+			GameObject g5 = Instantiate (effectHeroDig);
 			g5.SetActive (false);
 			lstEffectHeroDig.Add (g5);
 
@@ -76,7 +76,7 @@ public class PoolEffectTap : MonoBehaviour
 		}
 		// The new text is not deactivated, so it comes back already active and counts as busy
 		// until the caller turns it off.
-		GameObject gb = (GameObject)Instantiate (text);
+		GameObject gb = Instantiate (text);
 		gb.transform.parent = Canvas.transform;
 		gb.transform.localScale = Vector3.one;
 
@@ -94,7 +94,7 @@ public class PoolEffectTap : MonoBehaviour
 			}
 		}
 
-		GameObject gb = (GameObject)Instantiate (effectLvUp);
+		GameObject gb = Instantiate (effectLvUp);
 
 		gb.SetActive (false);
 		lstEffectLvUp.Add (gb);
@@ -115,7 +115,7 @@ public class PoolEffectTap : MonoBehaviour
 			}
 		}
 
-		GameObject gb = (GameObject)Instantiate (effectTap);
+		GameObject gb = Instantiate (effectTap);
 		gb.SetActive (false);
 		lst.Add (gb);
 		return gb;
@@ -134,7 +134,7 @@ public class PoolEffectTap : MonoBehaviour
 			}
 		}
 
-		GameObject gb = (GameObject)Instantiate (effectHeroDig);
+		GameObject gb = Instantiate (effectHeroDig);
 		gb.SetActive (false);
 		lstEffectHeroDig.Add (gb);
 		return gb;
@@ -152,7 +152,7 @@ public class PoolEffectTap : MonoBehaviour
 			}
 		}
 
-		GameObject gb = (GameObject)Instantiate (effectDust);
+		GameObject gb = Instantiate (effectDust);
 		gb.SetActive (false);
 		lstdust.Add (gb);
 		return gb;
@@ -170,7 +170,7 @@ public class PoolEffectTap : MonoBehaviour
 			}
 		}
 
-		GameObject gb = (GameObject)Instantiate (effectDestroyBoss);
+		GameObject gb = Instantiate (effectDestroyBoss);
 		gb.SetActive (false);
 		lstDestroyBoss.Add (gb);
 		return gb;

@@ -34,7 +34,7 @@ public class RankingScripts : MonoBehaviour {
 	private int[] valueGet = new int[]{ 100, 200, 300, 400, 500, 600, 700, 800, 900, 1000, 1100, 1200, 1300, 1400, 1500, 1600, 1700, 1800, 1900, 2000, 2100, 2200, 2300, 2400, 2500, 2600, 2700, 2800, 2900, 3000 };
 	private float[] rankingRate = new float[]{ 1, 0.8f, 0.6f, 0.5f, 0.4f, 0.3f, 0.2f, 0.1f, 0.1f, 0.1f};
 
-	public System.Collections.Generic.List<ItemRanking> lstItem = new System.Collections.Generic.List<ItemRanking>();
+	public List<ItemRanking> lstItem = new List<ItemRanking>();
 
 	private string KeyGrLast = "KeyLasGrId";
 	public string api = "http://api.game-ranking.example";
@@ -143,7 +143,7 @@ public class RankingScripts : MonoBehaviour {
 			String sta = js.list [0].ToString ();
 			if (sta.Contains ("200")) {
 				BtRanking.SetActive (true);
-				JSONObject jsdata = ((JSONObject)js.list [2]);
+				JSONObject jsdata = js.list [2];
 				float _time1 = jsdata.list [2].n;
 
 				JSONObject jsranking = jsdata[3];
@@ -225,7 +225,7 @@ public class RankingScripts : MonoBehaviour {
 		} else {
 			var js = new JSONObject (w.text);
 			if (js.list [0].ToString () == "200") {
-				JSONObject jsdata = ((JSONObject)js.list [2]);
+				JSONObject jsdata = js.list [2];
 				int group = int.Parse (jsdata.list [0].ToString ());
 				if (group == group_id) {
 					Debug.Log ("check new ranking error same group id");
@@ -286,7 +286,7 @@ public class RankingScripts : MonoBehaviour {
 			if (sta.Contains ("200")) {
 				BtRanking.SetActive (true);
 
-				JSONObject jsdata = ((JSONObject)js.list [2]);
+				JSONObject jsdata = js.list [2];
 				float _time1 = jsdata.list [2].n;
 
 				JSONObject jsranking = jsdata[3];	
@@ -539,7 +539,7 @@ public class RankingScripts : MonoBehaviour {
 		String sta = js.list [0].ToString ();
 		if (sta.Contains ("200")) {
 
-			JSONObject jsdata = ((JSONObject)js.list [2]);
+			JSONObject jsdata = js.list [2];
 
 			JSONObject jsranking = jsdata[3];	
 			scrollCurrent.SetActive (true);

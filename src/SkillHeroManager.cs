@@ -83,7 +83,7 @@ public class SkillHeroManager : MonoBehaviour {
 			hero.SetCriticalDigSkill(value);
 			break;
 		case "4":
-			CreateBox.staticScripts.SetMultiple((int)value);
+			CreateBox.staticScripts.SetMultiple(value);
 			break;
 		default:
 			break;
@@ -163,7 +163,7 @@ public class SkillHeroManager : MonoBehaviour {
 			hero.SetCriticalDigSkill(value);
 			break;
 		case "4":
-			CreateBox.staticScripts.SetMultiple((int)value);
+			CreateBox.staticScripts.SetMultiple(value);
 			break;
 		default:
 			break;
