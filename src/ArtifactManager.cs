@@ -66,8 +66,7 @@ public class ArtifactManager : MonoBehaviour
         lstArtifact = new List<ArtifactScripts>();
         if (PlayerPrefs.HasKey(keyArtifact))
         {
-			string s = string.Empty;
-            s = PlayerPrefs.GetString(keyArtifact);
+			string s = PlayerPrefs.GetString(keyArtifact);
 
             // The save string begins with '#', so element 0 is empty and the loop starts at 1.
             // Each entry is "id,level,amount", for example "#5,2,1#9,1,3".
@@ -90,8 +89,7 @@ public class ArtifactManager : MonoBehaviour
 	
 	private bool IsExistArtifact(JSONObject js)
 	{
-		int id =0;
-		id = (int)js.list[0].n;
+		int id = (int)js.list[0].n;
 		foreach (ArtifactScripts art in lstArtifact)
 		{
 			if (art.ID == id)
@@ -193,9 +191,8 @@ public class ArtifactManager : MonoBehaviour
 	private void DuplicateArtifact(JSONObject result)
 	{	
 		// sau khi random xong tien hanh insert
-		int id = 0;
 		// The id is rebuilt from the number's text, so it must be a whole number.
-		id = int.Parse(result.list[0].n.ToString());
+		int id = int.Parse(result.list[0].n.ToString());
 		foreach (ArtifactScripts art in lstArtifact){
 			if (art.ID == id)
 			{
@@ -225,7 +222,6 @@ public class ArtifactManager : MonoBehaviour
         pResult.SetActive(true);
 		pResult.GetComponent<ResultGaCha>().ShowResult(art);
 		// The list already contains the new artifact when it is saved.
-		int count = lstArtifact.Count;
 		SaveDataArtifact();
 	}
 	public void SaveDataArtifact()
@@ -262,7 +258,6 @@ public class ArtifactManager : MonoBehaviour
 			Destroy(art.gameObject);
 		}
 		lstArtifact.Clear();
-		int count = 0;
 	}
 	/// <returns>The lv max of rarity.</returns>
 	/// <param name="rarity">Rarity.</param>
@@ -288,7 +283,6 @@ public class ArtifactManager : MonoBehaviour
 	}
 	public JSONObject GetTreasure(int stage){
 		JSONObject _result = null;
-		bool _isFound = false;
 		int _count = 0;
 		List<int> lst1 = new List<int>();
 		List<JSONObject> lst2 = new List<JSONObject>();
@@ -334,7 +328,6 @@ public class ArtifactManager : MonoBehaviour
 		art.InitStart(result, 1, 1);
 		pResult.SetActive(true);
 		pResult.GetComponent<ResultGaCha>().ShowResult(art);
-		int count = lstArtifact.Count;
 		SaveDataArtifact();
 	}
 }

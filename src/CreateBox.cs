@@ -238,8 +238,7 @@ public class CreateBox : MonoBehaviour
     {
         blockBoss.gameObject.SetActive(false);
         int distanceProfile = (int)Mathf.Floor(ColNum / 2);
-        string[] array = new string[] { string.Empty };
-        array = s.Split(',');
+        string[] array = s.Split(',');
 
         _stage = deep;
         bool isBoss = false;
@@ -721,13 +720,11 @@ public class CreateBox : MonoBehaviour
 
     void CreateNewBlock()
     {
-        bool isBoss = false;
         if ((_stage + 1) % stageBoss == 0)
         {
             blockBoss.transform.position = new Vector3(0, posmax, 0);
             blockBoss.InitBlock(CalHpValue(_stage), CalCoinValue(_stage), _stage, 0,true);
             blockBoss.gameObject.SetActive(true);
-            isBoss = true;
             _stage++;
             if (_stage > 9999)
             {

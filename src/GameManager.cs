@@ -476,9 +476,7 @@ public class GameManager : MonoBehaviour {
 
     public double GetDpsHero()
     {
-        double r = 0;
-        r += hero.GetDps;
-        return r;
+        return hero.GetDps;
     }
 
     // stop member dame

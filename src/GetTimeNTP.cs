@@ -81,7 +81,7 @@ public class GetTimeNTP : MonoBehaviour
         staticScripts = this;
         if (PlayerPrefs.HasKey(Common.KeyNotification))
         {
-            OnNotification = PlayerPrefs.GetInt(Common.KeyNotification) == 1 ? true : false;
+            OnNotification = PlayerPrefs.GetInt(Common.KeyNotification) == 1;
         }
         else
         {

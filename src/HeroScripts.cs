@@ -90,7 +90,7 @@ public class HeroScripts : MonoBehaviour
     {
         staticScripts = this;
         // Interstitials are shown only once the player has returned to the store at least once.
-        _isreturned = PlayerPrefs.HasKey(Common.KeyReturnStore) ? true : false;
+        _isreturned = PlayerPrefs.HasKey(Common.KeyReturnStore);
         skillHeroManager = gameObject.GetComponent<SkillHeroManager>();
         for (int i = 0; i < path.nodeCount; i++)
         {
@@ -137,8 +137,8 @@ public class HeroScripts : MonoBehaviour
             _isLoaded = true;
             NameMember = ChangeLang.GetText(Common.Member_Id, MemberId);
             // j.list[1] is the DPS base and j.list[2] the cost base, both held as strings.
-            DpsBase = System.Convert.ToDouble(j.list[1].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
-            CostBase = System.Convert.ToDouble(j.list[2].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            DpsBase = System.Convert.ToDouble(j.list[1].str, System.Globalization.CultureInfo.InvariantCulture);
+            CostBase = System.Convert.ToDouble(j.list[2].str, System.Globalization.CultureInfo.InvariantCulture);
 
             if (PlayerPrefs.HasKey("LvMember" + MemberId))
             {
@@ -262,7 +262,6 @@ public class HeroScripts : MonoBehaviour
             Cost1 = CalCost(Level);
             CostAfter1 = CalCostAfterSkill(Cost1);
             dps1 = CalDps(Level + 1);
-            dps11 = dps1;
             dps11 = CalTotalDps(dps1);
             // The preview shows the DPS gain, not the new total.
             dps11 = dps11 - DPS1;

@@ -34,7 +34,7 @@ public class ItemAchivement : MonoBehaviour
     void Start()
     {
         OnChangeLanguage();
-        ChangeLang.OnChangeLanguage += new ChangeLang.OnChangeLang(HandleOnChangeLanguage);
+        ChangeLang.OnChangeLanguage += HandleOnChangeLanguage;
     }
 
     private void HandleOnChangeLanguage(int id)

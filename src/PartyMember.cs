@@ -110,7 +110,7 @@ public class PartyMember : MonoBehaviour
     {
         NameMember = ChangeLang.GetText(Common.Member_Id, MemberId);
         nameSkill = ChangeLang.GetText(Common.Member_Skill_Id, MemberId);
-        ChangeLang.OnChangeLanguage += new ChangeLang.OnChangeLang(HandleOnChangeLanguage);
+        ChangeLang.OnChangeLanguage += HandleOnChangeLanguage;
     }
 
     private void HandleOnChangeLanguage(int id)
@@ -148,12 +148,12 @@ public class PartyMember : MonoBehaviour
     {
         if (!_isLoaded)
         {
-            ScoreManager.OnChangeCoinValue += new ScoreManager.OnChangeCoin(HandleOnChangeCoin);
+            ScoreManager.OnChangeCoinValue += HandleOnChangeCoin;
             _isLoaded = true;
             LoadDefaultLanguage();
             
-            DpsBase = System.Convert.ToDouble(j.list[1].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
-            CostBase = System.Convert.ToDouble(j.list[2].str.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+            DpsBase = System.Convert.ToDouble(j.list[1].str, System.Globalization.CultureInfo.InvariantCulture);
+            CostBase = System.Convert.ToDouble(j.list[2].str, System.Globalization.CultureInfo.InvariantCulture);
            
             GetSkill();
             
@@ -170,7 +170,7 @@ public class PartyMember : MonoBehaviour
         {
             if (PlayerPrefs.HasKey("LvMember" + MemberId))
             {
-                Level = int.Parse(PlayerPrefs.GetString("LvMember" + MemberId).ToString());
+                Level = int.Parse(PlayerPrefs.GetString("LvMember" + MemberId));
             }
             else
             {
@@ -206,7 +206,7 @@ public class PartyMember : MonoBehaviour
 
         if (PlayerPrefs.HasKey("LvMember" + MemberId))
         {
-            Level = int.Parse(PlayerPrefs.GetString("LvMember" + MemberId).ToString());
+            Level = int.Parse(PlayerPrefs.GetString("LvMember" + MemberId));
         }else 
         {
             Level = 1;

@@ -153,7 +153,6 @@ public class PostScripts : MonoBehaviour
 		bool isnet = GetTimeNTP.staticScripts.IsGetTime;
 		DateTime datentp = GetTimeNTP.staticScripts.Date;
 		bool isWatchVideo = false;
-		int value = 3;
 		// A video offer needs network time and at least 20 minutes since the last offer. Last
 		// offer at 10:05: a bonus at 10:24 gets none, one at 10:25 does.
 		if (isnet) {

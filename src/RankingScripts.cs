@@ -134,7 +134,6 @@ public class RankingScripts : MonoBehaviour {
 		_requestcomplte = false;
 		string url = api + "/devices/ranking.json?group_id=" + groupid;
 		
-		WWWForm form = new WWWForm();
 		WWW w = new WWW (url);
 		yield return w;
 		lbUpdating.SetActive (false);
@@ -272,7 +271,6 @@ public class RankingScripts : MonoBehaviour {
 		_requestcomplte = false;
 		string url = api + "/devices/ranking.json?group_id=" + groupid;
 
-		WWWForm form = new WWWForm();
 		WWW w = new WWW (url);
 		yield return w;
 		if (!string.IsNullOrEmpty (w.error)) {
@@ -527,7 +525,6 @@ public class RankingScripts : MonoBehaviour {
 	IEnumerator GetCurrenRank(int groupid){
 		string url = api + "/devices/ranking.json?group_id=" + groupid;
 
-		WWWForm form = new WWWForm();
 		WWW w = new WWW (url);
 		yield return w;
 		if (!string.IsNullOrEmpty (w.error)) {

@@ -215,8 +215,6 @@ public class ReturnGameScripts:MonoBehaviour {
 	{
 		// ReadPixels reads the rendered frame, so the capture waits until the card has been drawn.
 		yield return new WaitForEndOfFrame();
-        var wi =img.rectTransform.rect.width;
-        var he =img.rectTransform.rect.height;
 		var pos1 = Camera.main.WorldToScreenPoint(pos.position);
 		var pos22 = Camera.main.WorldToScreenPoint(pos2.position);
 		// The capture rectangle runs between the two markers in screen pixels. pos must sit

@@ -78,8 +78,7 @@ public class ScoreManager : MonoBehaviour
         txtCoin.text = ConvertToDisplay.ConvertDisplay(coin);
         txtCoin1.text = ConvertToDisplay.ConvertDisplay(coin);
         PlayerPrefs.SetString(Common.KeyCoinStore, coin.ToString());
-        _isNormalLvUp=false;
-        _isNormalLvUp=!_isNormalLvUp;
+        _isNormalLvUp=true;
         btChangeLvUp.SetOn(_isNormalLvUp);
         UpdateCoin(0);
     }
@@ -320,7 +319,7 @@ public class ScoreManager : MonoBehaviour
     {
         if (PlayerPrefs.HasKey(Common.KeyCoinStore))
         {
-            coin = System.Convert.ToDouble(PlayerPrefs.GetString(Common.KeyCoinStore).ToString());
+            coin = System.Convert.ToDouble(PlayerPrefs.GetString(Common.KeyCoinStore));
         }
         else
         {
@@ -329,7 +328,7 @@ public class ScoreManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey(Common.KeyIronStore))
         {
-            iron = System.Convert.ToDouble(PlayerPrefs.GetString(Common.KeyIronStore).ToString());
+            iron = System.Convert.ToDouble(PlayerPrefs.GetString(Common.KeyIronStore));
         }
         else
         {
@@ -338,7 +337,7 @@ public class ScoreManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey(Common.KeyRubyStore))
         {
-            ruby = System.Convert.ToDouble(PlayerPrefs.GetString(Common.KeyRubyStore).ToString());
+            ruby = System.Convert.ToDouble(PlayerPrefs.GetString(Common.KeyRubyStore));
         }
         else
         {

@@ -198,7 +198,7 @@ public class SkillHeroManager : MonoBehaviour {
 		
 		string mouthOfYear = string.Format("{0:00}:{1:00}", f, f1);
 		
-		txtSkillPost.text = string.Empty + mouthOfYear;
+		txtSkillPost.text = mouthOfYear;
 	}
 
 	public void CalSkillHero(int Level){
