@@ -137,14 +137,14 @@ public class ScoreManager : MonoBehaviour
 
     private void AddCoin(double coinAdd)
     {
-        // Totals are capped at 1e184, and the achievement still gets the full amount added.
-        if ((coin + coinAdd) <= 1e+184)
+        // Totals are capped at GameManager.maxValue, and the achievement still gets the full amount added.
+        if ((coin + coinAdd) <= GameManager.maxValue)
         {
             coin += coinAdd;
         }
         else
         {
-            coin = 1e+184;
+            coin = GameManager.maxValue;
         }
 
         AchivementManager.staticScripts.UpdateValueAchive(AchiveType.CollectGold, coinAdd, true);
@@ -152,13 +152,13 @@ public class ScoreManager : MonoBehaviour
 
     private void AddIron(double coinAdd)
     {
-        if ((iron + coinAdd) <= 1e+184)
+        if ((iron + coinAdd) <= GameManager.maxValue)
         {
             iron += coinAdd;
         }
         else
         {
-            iron = 1e+184;
+            iron = GameManager.maxValue;
         }
 
         AchivementManager.staticScripts.UpdateValueAchive(AchiveType.CoolectIron, coinAdd, true);
@@ -166,13 +166,13 @@ public class ScoreManager : MonoBehaviour
 
     private void AddRuby(double coinAdd)
     {
-        if ((ruby + coinAdd) <= 1e+184)
+        if ((ruby + coinAdd) <= GameManager.maxValue)
         {
             ruby += coinAdd;
         }
         else
         {
-            ruby = 1e+184;
+            ruby = GameManager.maxValue;
         }
     }
 
