@@ -45,7 +45,7 @@ public class BlockScripts : MonoBehaviour
     PolygonCollider2D boxCollider2D;
     public SpineGauge spineHp;
     bool _isgetcomponent;
-    int stage1;
+    int tileSet;
     public string stage123;
     int orderlayer;
     bool _isboss;
@@ -84,7 +84,7 @@ public class BlockScripts : MonoBehaviour
     /// fifteen. Example: stages 1-3 give set 1, 4-6 give set 2, 13-15 give set 5, 16 gives set 1
     /// again.
     /// </summary>
-    void CalcularStage1(int stage) {
+    void CalcularTileSet(int stage) {
         int old = stage % 3;
         int level = stage / 3;
         if (old != 0) {
@@ -94,7 +94,7 @@ public class BlockScripts : MonoBehaviour
         if (level <= 0) {
             level = 5;
         }
-        stage1 = level;
+        tileSet = level;
     }
     /// <summary>
     /// Boss multiplier by stage position within each 50: 10 gives x2, 20 gives x4, 30 gives x6, 40
@@ -144,7 +144,7 @@ public class BlockScripts : MonoBehaviour
         }
 
         // Stage is 0-based here; the helpers expect it 1-based.
-        CalcularStage1(stage+1);
+        CalcularTileSet(stage+1);
         _isActive = true;
         _isAttack = false;
         _startMove = false;
@@ -201,7 +201,7 @@ public class BlockScripts : MonoBehaviour
         }
     }
     public void SetSprite(int type) {
-        switch (stage1)
+        switch (tileSet)
         {
             case 1:
                 lstSpriteDestroy = lstSpriteDestroy1;

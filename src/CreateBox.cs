@@ -25,8 +25,8 @@ public class CreateBox : MonoBehaviour
 
     //block boss
     public BlockScripts blockBoss;
-    Vector3 dis1 = new Vector3(0.35f, 1.19f, 0);
-    Vector3 dis2 = new Vector3(-0.32f, 1.19f, 0);
+    Vector3 heroOffsetLeft = new Vector3(0.35f, 1.19f, 0);
+    Vector3 heroOffsetRight = new Vector3(-0.32f, 1.19f, 0);
     bool IsLeft;
     List<BlockScripts> lstBlock;
     int deep;
@@ -53,7 +53,7 @@ public class CreateBox : MonoBehaviour
     /// Relative weights for ore types 1 to 5; they sum to 30, which is the range GetTypeBlock draws
     /// from.
     /// </summary>
-    int[] oreRate1 = new int[] { 10, 8, 6, 4, 2 };
+    int[] oreTypeRate = new int[] { 10, 8, 6, 4, 2 };
 
     int nBlockPerDeep = 0;
 
@@ -69,7 +69,7 @@ public class CreateBox : MonoBehaviour
 
     bool _isattackBoss = false;
 
-    int valueMultiple1 = 0;
+    int pendingMultiple = 0;
 
     bool _isTreasure;
 
@@ -90,7 +90,7 @@ public class CreateBox : MonoBehaviour
     public void ReturnGame()
     {
         CancelInvoke("DestroyBlockBoss");
-        CancelInvoke("DestroyBlock1");
+        CancelInvoke("DestroyHitBlocks");
         deep = 0;
         PlayerPrefs.SetInt("deep", deep);
         PlayerPrefs.DeleteKey("stage");
@@ -386,11 +386,11 @@ public class CreateBox : MonoBehaviour
 
         if (IsLeft)
         {
-            pos += dis1;
+            pos += heroOffsetLeft;
         }
         else
         {
-            pos += dis2;
+            pos += heroOffsetRight;
         }
         Player.SetPos(pos, IsLeft);
     }
@@ -428,7 +428,7 @@ public class CreateBox : MonoBehaviour
             int t = 0;
             for (int i = 0; i < 5; i++)
             {
-                t += oreRate1[i];
+                t += oreTypeRate[i];
                 if (temp1 < t)
                 {
                     type = i + 1;
@@ -525,10 +525,10 @@ public class CreateBox : MonoBehaviour
             if (lstBlock[index].Hp <= 0)
             {
                 IsDelay = true;
-                valueMultiple1 = valueMultiple;                
+                pendingMultiple = valueMultiple;                
                 // Destruction is delayed by 0.1 s; IsDelay is set so input can be held until it
                 // runs.
-                Invoke("DestroyBlock1", 0.1f);
+                Invoke("DestroyHitBlocks", 0.1f);
             }
         }
         else//attack boss stage
@@ -571,14 +571,14 @@ public class CreateBox : MonoBehaviour
     /// Destroys the current block, then keeps destroying the following blocks while they are
     /// already at zero hp, up to the multiplier count.
     /// </summary>
-    void DestroyBlock1()
+    void DestroyHitBlocks()
     {
         _isTreasure = false;
         int tmpidex = index;
         DestroyBlock();
-        if (valueMultiple1 > 0)
+        if (pendingMultiple > 0)
         {
-            for (int i = 0; i < valueMultiple1 - 1; i++)
+            for (int i = 0; i < pendingMultiple - 1; i++)
             {
                 if (lstBlock[index].Hp <= 0)
                 {
@@ -590,7 +590,7 @@ public class CreateBox : MonoBehaviour
                 }
             }
         }
-        valueMultiple1 = 0;
+        pendingMultiple = 0;
 
         if (blockBoss.Hp <= 0 && blockBoss.IsActive)
         {
@@ -829,11 +829,11 @@ public class CreateBox : MonoBehaviour
             Vector3 pos = blockBoss.NewPos;
             if (IsLeft)
             {
-                pos += dis1;
+                pos += heroOffsetLeft;
             }
             else
             {
-                pos += dis2;
+                pos += heroOffsetRight;
             }
             Player.Jump(pos, IsLeft,y);
         }
@@ -842,11 +842,11 @@ public class CreateBox : MonoBehaviour
             Vector3 pos = lstBlock[index].NewPos;
             if (IsLeft)
             {
-                pos += dis1;
+                pos += heroOffsetLeft;
             }
             else
             {
-                pos += dis2;
+                pos += heroOffsetRight;
             }
             Player.Jump(pos, IsLeft, y);
         }

@@ -379,7 +379,7 @@ public class GameManager : MonoBehaviour {
     /// Keeps the last row whose required member level (column 1) has been reached, so the rows must
     /// be sorted ascending. Returns 0 if none is reached.
     /// </summary>
-    public int GetKillLvOfMember(int levelOfMember)
+    public int GetSkillLvOfMember(int levelOfMember)
     {
         int r = 0;
         for (int i = 0; i < lstMasterMemberSkillLvUp.Count; i++)

@@ -47,7 +47,7 @@ public class GetTimeNTP : MonoBehaviour
 		}
 	}
 	bool _isCanGetTime = false;
-	bool _isCanGetTime1 = false;
+	bool _isReplyReceived = false;
 	float timePlayGame = 0;
 
 	public static GetTimeNTP staticScripts;
@@ -177,7 +177,7 @@ public class GetTimeNTP : MonoBehaviour
         {
             threadRunning = true;
             _isCanGetTime = false;
-            _isCanGetTime1 = false;
+            _isReplyReceived = false;
             thread = new Thread(Request);
             thread.Start();
 
@@ -206,7 +206,7 @@ public class GetTimeNTP : MonoBehaviour
                 Initialize();
                 sock.Send(rcvData, rcvData.Length);
                 rcvData = sock.Receive(ref endPoint);
-                _isCanGetTime1 = true;
+                _isReplyReceived = true;
 				threadRunning = false;
                 break;
             } catch (Exception)
@@ -238,7 +238,7 @@ public class GetTimeNTP : MonoBehaviour
     {
         while (threadRunning) yield return 0;
 
-        if (_isCanGetTime1)
+        if (_isReplyReceived)
         {
             rcvAppDate = Time.realtimeSinceStartup;
             ntpDate = new DateTime(1900, 1, 1);
@@ -316,8 +316,8 @@ public class GetTimeNTP : MonoBehaviour
             if (PlayerPrefs.HasKey("TimeLoCal"))
             {
                 string str = PlayerPrefs.GetString("TimeLoCal");
-                string[] lstInt2 = str.Split(',');
-                ntpDateSave = new DateTime(int.Parse(lstInt2[0]), int.Parse(lstInt2[1]), int.Parse(lstInt2[2]), int.Parse(lstInt2[3]), int.Parse(lstInt2[4]), int.Parse(lstInt2[5]));
+                string[] parts = str.Split(',');
+                ntpDateSave = new DateTime(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]), int.Parse(parts[3]), int.Parse(parts[4]), int.Parse(parts[5]));
             }
             else
             {
@@ -327,8 +327,8 @@ public class GetTimeNTP : MonoBehaviour
         else
         {
             string str = PlayerPrefs.GetString("NTPTime");
-            string[] lstInt2 = str.Split(',');
-            ntpDateSave = new DateTime(int.Parse(lstInt2[0]), int.Parse(lstInt2[1]), int.Parse(lstInt2[2]), int.Parse(lstInt2[3]), int.Parse(lstInt2[4]), int.Parse(lstInt2[5]));
+            string[] parts = str.Split(',');
+            ntpDateSave = new DateTime(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]), int.Parse(parts[3]), int.Parse(parts[4]), int.Parse(parts[5]));
         }
     }
 

@@ -658,14 +658,14 @@ public class HeroScripts : MonoBehaviour
         memberItem.UpdateDps(DPS2);
         if (Level != lvMax)
         {
-            UpdateCost1();
+            UpdateCostAfterSkill();
         }
     }
 
     /// <summary>
     /// Reprices the cached level-up after skill values change without recounting levels.
     /// </summary>
-    private void UpdateCost1()
+    private void UpdateCostAfterSkill()
     {
         if (_isNormalLvUp)
         {

@@ -285,11 +285,11 @@ public class PartyMember : MonoBehaviour
             _isMaxLv = false;
         }
 
-        int level = GameManager.staticScripts.GetKillLvOfMember(Level);
-        bool test = false;
+        int level = GameManager.staticScripts.GetSkillLvOfMember(Level);
+        bool skillLevelChanged = false;
         if (level != SkillLevel)
         {
-            test = true;
+            skillLevelChanged = true;
             SkillLevel = level;
             SkillValue = CalSkillValue(SkillLevel);
             NextLvUpSkill = GameManager.staticScripts.GetLvMemberWithSkillLevel(SkillLevel + 1);
@@ -298,7 +298,7 @@ public class PartyMember : MonoBehaviour
 
         }
 
-        if (!test)
+        if (!skillLevelChanged)
             GameManager.staticScripts.UpdateHeroSkill();
 
         if (Level == lvMax)
@@ -507,7 +507,7 @@ public class PartyMember : MonoBehaviour
     {
         // Works out the skill value the target level would have, so the preview includes a
         // skill-level increase that has not been reached yet.
-        int level = GameManager.staticScripts.GetKillLvOfMember(currentlevel);
+        int level = GameManager.staticScripts.GetSkillLvOfMember(currentlevel);
         if (level > 0)
         {
             SkillValueTemp = SkillValueBase + SkillValueRate * (level - 1);
@@ -664,7 +664,7 @@ public class PartyMember : MonoBehaviour
 
     /// <summary>
     /// _isCal blocks cost recalculation while dps and costs are rescaled for new skill values;
-    /// UpdateCost1 clears it.
+    /// UpdateCostAfterSkill clears it.
     /// </summary>
     public void UpdateDps()
     {
@@ -672,18 +672,18 @@ public class PartyMember : MonoBehaviour
         DPS1 = DpsAfterSkill(DPS);
         memberItem.UpdateDps(DPS1);
 
-        // A member at max level never reaches UpdateCost1, so _isCal stays set and UpdateCost
-        // keeps skipping.
+        // A member at max level never reaches UpdateCostAfterSkill, so _isCal stays set and
+        // UpdateCost keeps skipping.
         if (!_isMaxLv)
         {
-            UpdateCost1();
+            UpdateCostAfterSkill();
         }
     }
 
     /// <summary>
     /// Update lai chi phi lvup
     /// </summary>
-    private void UpdateCost1()
+    private void UpdateCostAfterSkill()
     {
 
         if (isLock)

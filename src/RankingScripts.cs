@@ -150,7 +150,7 @@ public class RankingScripts : MonoBehaviour {
 					HaveEvent (_time1);
 					if (PlayerPrefs.HasKey (KeyGrLast)) {
 						string _laststring = PlayerPrefs.GetString (KeyGrLast);
-						ShowResul1 (_laststring);
+						ShowResult (_laststring);
 					} else {
 						SetNullLastResult ();
 					}
@@ -293,7 +293,7 @@ public class RankingScripts : MonoBehaviour {
 						HaveEvent (_time1);
 						if (PlayerPrefs.HasKey (KeyGrLast)) {
 							string _laststring = PlayerPrefs.GetString (KeyGrLast);
-							ShowResul1 (_laststring);
+							ShowResult (_laststring);
 						} else {
 							SetNullLastResult ();
 						}
@@ -321,7 +321,7 @@ public class RankingScripts : MonoBehaviour {
 			string _laststring = PlayerPrefs.GetString (KeyGrLast);
 			string[] _arrlase = _laststring.Split (new char[]{ ';' });
 			if (_arrlase [0] == gr_id.ToString ()) {
-				ShowResul1 (_laststring);
+				ShowResult (_laststring);
 			} else {
 				NewResult (jsdata,gr_id);
 			}
@@ -350,7 +350,7 @@ public class RankingScripts : MonoBehaviour {
 		} else {
 			down += "0";
 		}
-		ShowResul1 (down);
+		ShowResult (down);
 		PlayerPrefs.SetInt (Common.KeyStoreRank, rank);
 		PlayerPrefs.SetString (KeyGrLast, down);
 	}
@@ -359,7 +359,7 @@ public class RankingScripts : MonoBehaviour {
 		StartCoroutine (CheckRanking ());
 	}
 
-	void ShowResul1(string s){
+	void ShowResult(string s){
 		print (s);
 		string[] _infor = s.Split (new char[]{ ';' });
 		string _groupid = _infor [0];
@@ -435,10 +435,10 @@ public class RankingScripts : MonoBehaviour {
 
 	//=========================Send feedback
 	public void SendFeedBack(string mode, string content, string version){
-		StartCoroutine (sendEmail1 (mode, content, version));
+		StartCoroutine (PostFeedback (mode, content, version));
 	}
 
-	IEnumerator sendEmail1(string model, string content, string version){
+	IEnumerator PostFeedback(string model, string content, string version){
 		string body = content;
 		string url = api + "/feedbacks.json";
 

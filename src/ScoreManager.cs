@@ -184,12 +184,12 @@ public class ScoreManager : MonoBehaviour
         }
         else
             coin += value;
-        StartCoroutine(updatecoin12(value));
+        StartCoroutine(SaveAndNotifyCoin(value));
     }
  
  
 
-    IEnumerator updatecoin12(double value)
+    IEnumerator SaveAndNotifyCoin(double value)
     {
         // Saving and notifying wait for end of frame. Listeners get the coin total and the current
         // level-up mode.

@@ -236,7 +236,7 @@ public class SkillAutoDig : MonoBehaviour
         return false;
     }
 
-    public void OffSkill1()
+    public void OffPostSkill()
     {
         _isPost = false;
     }

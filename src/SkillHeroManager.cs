@@ -30,7 +30,7 @@ public class SkillHeroManager : MonoBehaviour {
 
 			if(skill != null){
 				OffSkill(skill.SkillId, skill.MinValue);
-				skill.OffSkill1();
+				skill.OffPostSkill();
 			}
 			
 		}
@@ -119,7 +119,7 @@ public class SkillHeroManager : MonoBehaviour {
 			
 			currentTimePost -= Time.deltaTime;
 			
-			ShowTime1 ();
+			ShowTime ();
 
 
 
@@ -132,7 +132,7 @@ public class SkillHeroManager : MonoBehaviour {
 					_isPost = false;
 
 				OffSkill(skill.SkillId, skill.MinValue);
-				skill.OffSkill1();
+				skill.OffPostSkill();
 				
 			}
 			
@@ -170,7 +170,7 @@ public class SkillHeroManager : MonoBehaviour {
 		}
 
 		if (_isPost && skill != null) {
-						skill.OffSkill1 ();
+						skill.OffPostSkill ();
 						OffSkill (skill.SkillId, skill.MinValue);
 			
 				}
@@ -181,7 +181,7 @@ public class SkillHeroManager : MonoBehaviour {
 		skillNamePost = skill1.SkillName;
 		SkillPos.SetActive (true);
 		_isPost = true;
-		ShowTime1 ();
+		ShowTime ();
 
 	}
 
@@ -191,14 +191,14 @@ public class SkillHeroManager : MonoBehaviour {
 	public TMPro.TextMeshProUGUI txtSkillPost;
 	string skillNamePost;
 
-	void ShowTime1(){
+	void ShowTime(){
 		int currentTime = int.Parse (Mathf.Floor (currentTimePost).ToString ());
 		float f = currentTime / 60;
 		float f1 = currentTime % 60;
 		
-		string mouthOfYear = string.Format("{0:00}:{1:00}", f, f1);
+		string timeText = string.Format("{0:00}:{1:00}", f, f1);
 		
-		txtSkillPost.text = mouthOfYear;
+		txtSkillPost.text = timeText;
 	}
 
 	public void CalSkillHero(int Level){
@@ -252,7 +252,7 @@ public class SkillHeroManager : MonoBehaviour {
 	public void StopSkill(){
 		foreach(SkillAutoDig sk in lstSkill){
 			sk.OffSkill();
-			sk.OffSkill1();
+			sk.OffPostSkill();
 			sk.StopSkill();
 		}
 	}

@@ -31,8 +31,8 @@ public class DataTests
         Assert.True(gm.GetSkillValueHero(100000, 4) > 0f);
 
         // Skill level for a member level, and back.
-        Assert.Equal(0, gm.GetKillLvOfMember(1));
-        Assert.Equal(1, gm.GetKillLvOfMember(gm.GetLvMemberWithSkillLevel(1)));
+        Assert.Equal(0, gm.GetSkillLvOfMember(1));
+        Assert.Equal(1, gm.GetSkillLvOfMember(gm.GetLvMemberWithSkillLevel(1)));
         Assert.True(gm.GetLvMemberWithSkillLevel(2) > gm.GetLvMemberWithSkillLevel(1));
 
         // Texts through ChangeLang (the language column its Awake picks).
