@@ -10,7 +10,7 @@ public class ChangeLang : MonoBehaviour
     public static event OnChangeLang OnChangeLanguage;
     static int idlanguage;
     static List<JSONObject> lstLanguage = new List<JSONObject>();
-    static List<JSONObject> lstLanguage1 = new List<JSONObject>();
+    static List<JSONObject> lstCommonText = new List<JSONObject>();
     /// <summary>
     /// The index is a column in the text table: Japanese and unknown system languages get 3,
     /// Vietnamese gets 5. It is saved on first run.
@@ -39,9 +39,9 @@ public class ChangeLang : MonoBehaviour
         }
     }
 
-    public static void Init(List<JSONObject> lst,List<JSONObject> lst1) {
+    public static void Init(List<JSONObject> lst,List<JSONObject> lstCommon) {
         lstLanguage = lst;
-        lstLanguage1 = lst1;
+        lstCommonText = lstCommon;
     }
 
     public void ChangeLanguage(int id)
@@ -80,7 +80,7 @@ public class ChangeLang : MonoBehaviour
         // The common table has no key and id columns at 1 and 2, so the language column shifts
         // left by 2.
         int x = idlanguage -2;
-        foreach (JSONObject js in lstLanguage1)
+        foreach (JSONObject js in lstCommonText)
         {
 
             if (id == js.list[0].n.ToString())

@@ -90,7 +90,7 @@ public class ItemAchivement : MonoBehaviour
     public void InitStart(JSONObject js)
     {
         txtValue.gameObject.SetActive(false);
-        txtValueGet.text = rubyget[(4)].ToString();
+        txtValueGet.text = rubyget[4].ToString();
         requie = System.Convert.ToDouble(js.list[3].str, System.Globalization.CultureInfo.InvariantCulture);
         txtComplete.SetActive(true);
         stage.GetComponent<StarScripts>().SetValueStar(5);
@@ -125,7 +125,7 @@ public class ItemAchivement : MonoBehaviour
 
             // The reward is read before currentStage is incremented, so claiming stage 0 pays 25
             // gems.
-            ScoreManager.staticScripts.UpdateRuby(rubyget[(currentStage)]);
+            ScoreManager.staticScripts.UpdateRuby(rubyget[currentStage]);
             SoundScripts.Sound.PlayLvUpOk();
             currentStage++;
 
