@@ -161,13 +161,13 @@ namespace Play
             return v?.ToString() ?? "null";
         }
 
-        /// <summary>show: every active text on screen, as object: text.</summary>
         /// <summary>A number drawn with digit sprites (named number_0 … number_9), as its digits read.</summary>
         static string Digits(ImageTextScripts d)
         {
             return string.Concat(d.lst.Where(i => i.gameObject.activeSelf && i.sprite).Select(i => i.sprite.name.Substring(i.sprite.name.Length - 1)));
         }
 
+        /// <summary>show: every active text on screen, as object: text.</summary>
         static void Show()
         {
             foreach (var g in Engine.Objects.Where(g => g.activeInHierarchy))

@@ -43,8 +43,8 @@ public class AdColonyVideoScripts : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A successful view's awarded amount is added to a running total kept only in memory, so the total starts from
-	/// zero again on every launch.
+	/// A successful view's awarded amount is added to a running total kept only in memory, so the
+	/// total starts from zero again on every launch.
 	/// </summary>
 	public  void UpdateCurrencyText(bool success, string currencyName, int currencyAwarded)
 	{

@@ -186,8 +186,8 @@ public class GetTimeNTP : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs off the main thread: it tries each server in order (3 s for each reply) and gives up after all 7 fail. Unity
-    /// APIs must not be called here. threadRunning is the only signal back.
+    /// Runs off the main thread: it tries each server in order (3 s for each reply) and gives up
+    /// after all 7 fail. Unity APIs must not be called here. threadRunning is the only signal back.
     /// </summary>
     void Request()
     {

@@ -30,7 +30,8 @@ public class HeroAnimationControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// The current animation is not restarted until it has played to its end, so a tap during "tap" is ignored.
+    /// The current animation is not restarted until it has played to its end, so a tap during
+    /// "tap" is ignored.
     /// </summary>
     void SetAnimationName(string name,bool loop)
     {

@@ -137,7 +137,8 @@ public class ScoreManager : MonoBehaviour
 
     private void AddCoin(double coinAdd)
     {
-        // Totals are capped at GameManager.maxValue, and the achievement still gets the full amount added.
+        // Totals are capped at GameManager.maxValue, and the achievement still gets the full amount
+        // added.
         if ((coin + coinAdd) <= GameManager.maxValue)
         {
             coin += coinAdd;

@@ -22,7 +22,8 @@ public class ShareControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Any result counts as done: loading is hidden, the share ends and OnShare is raised whatever obj holds.
+    /// Any result counts as done: loading is hidden, the share ends and OnShare is raised whatever
+    /// obj holds.
     /// </summary>
     void HandleOnTwitterPostResult(ISN_Result obj)
     {
